@@ -16,6 +16,8 @@ public class MusicManager : MonoBehaviour
     /// </summary>
     private float originalMusicVolume;
 
+    private AudioClip currentMusic; // Last clip given to PlayMusic
+
     private void Start()
     {
         // Store the original music volume
@@ -31,6 +33,7 @@ public class MusicManager : MonoBehaviour
         if (newMusic == null)
             return;
 
+        currentMusic = newMusic;
         // Cancels any fade or duck in progress, so only one coroutine ever drives the music
         // volume; a cancelled duck leaves the volume where it stopped.
         StopAllCoroutines();
@@ -85,8 +88,16 @@ public class MusicManager : MonoBehaviour
 
         dialogueAudioSource.clip = dialogueClip;
         // This also cancels a pending music crossfade, so dialogue arriving before the fade-in
-        // ends leaves the new clip playing while the duck runs from its partial volume.
+        // ends leaves the new clip playing while the duck runs from its partial volume; one
+        // arriving before the clip swap makes the swap here, at volume 0.
         StopAllCoroutines();
+        if (musicAudioSource.clip != currentMusic)
+        {
+            musicAudioSource.Stop();
+            musicAudioSource.volume = 0f;
+            musicAudioSource.clip = currentMusic;
+            musicAudioSource.Play();
+        }
         StartCoroutine(DuckMusicAndPlayDialogue());
     }
 

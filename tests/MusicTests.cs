@@ -111,5 +111,11 @@ public class MusicTests
         Run(2.1f);
         Assert.Same(room, music.clip);
         Assert.Equal(0.8f, music.volume);
+
+        Engine.TriggerEnter(trigger, player);
+        Run(1.5f);
+        Engine.TriggerEnter(trigger, player); // the dialogue comes during the fade-out
+        Run(1f);
+        Assert.Same(room, music.clip);
     }
 }
