@@ -115,6 +115,8 @@ public class MusicManager : MonoBehaviour
             t += Time.deltaTime;
         }
 
+        musicAudioSource.volume = targetVolume;
+
         // Play the dialogue
         dialogueAudioSource.Play();
 

@@ -86,6 +86,11 @@ public class MusicTests
         Run(1.2f);
         Assert.False(dialogue.isPlaying);
         Assert.Equal(0.8f, music.volume);
+
+        manager.PlayDialogueWithDucking(line);
+        for (int i = 0; i < 31; i++)
+            Engine.Step(1 / 30f);
+        Assert.Equal(0.2f, music.volume, 0.001f);
     }
 
     [Fact]
