@@ -65,15 +65,14 @@ public class MusicManager : MonoBehaviour
         musicAudioSource.Play();
 
         // Fade in the new music
-        float currentVolume = 0f;
+        float elapsedTime = 0f;
 
-        // Despite its name this holds elapsed seconds, not a volume; with fadeDuration 1 and 60
-        // fps the volume reaches the stored level after about 60 frames.
-        while (currentVolume < fadeDuration)
+        // With fadeDuration 1 and 60 fps the volume reaches the stored level after about 60 frames.
+        while (elapsedTime < fadeDuration)
         {
-            musicAudioSource.volume = Mathf.Lerp(0, originalMusicVolume, currentVolume / fadeDuration);
+            musicAudioSource.volume = Mathf.Lerp(0, originalMusicVolume, elapsedTime / fadeDuration);
             yield return null;
-            currentVolume += Time.deltaTime;
+            elapsedTime += Time.deltaTime;
         }
 
         // Sets the exact level, since the loop ends before t reaches 1.
